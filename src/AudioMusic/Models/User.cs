@@ -4,7 +4,7 @@ using System.Web;
 
 namespace MusicCloud.Models
 {
-    public class User
+    public partial class User
     {
         DBMySql data = new DBMySql();
 

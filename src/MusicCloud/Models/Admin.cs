@@ -4,7 +4,7 @@ using System.Web;
 
 namespace MusicCloud.Models
 {
-    public class Admin
+    public partial class Admin
     {
         DBMySql data = new DBMySql();
 

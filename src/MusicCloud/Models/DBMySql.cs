@@ -5,7 +5,7 @@ namespace MusicCloud.Models
 {
     public class DBMySql
     {
-        string str = "server=203.0.113.10; uid=app_user; pwd=YOUR_DB_PASSWORD; database=music_db";
+        string str = System.Configuration.ConfigurationManager.ConnectionStrings["music_db"].ConnectionString;
         public MySqlConnection ConnectionSql()
         {
             MySqlConnection conn = new MySqlConnection(str);

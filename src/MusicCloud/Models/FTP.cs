@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.IO;
 using System.Net;
 
@@ -6,6 +7,8 @@ namespace MusicCloud.Models
 {
     public class FTP
     {
+        string server = ConfigurationManager.AppSettings["FtpServer"];
+        NetworkCredential credential = new NetworkCredential(ConfigurationManager.AppSettings["FtpUser"], ConfigurationManager.AppSettings["FtpPassword"]);
         public FTP()
         {
 
@@ -16,11 +19,11 @@ namespace MusicCloud.Models
             // Tạo 1 yêu cầu Upload dưới dạng FtpWebRequest, kết nối tới URL: ftp://files.000webhost.com (phải là FTP Server) trong thư mục public_html/Music/Filename
             try
             {
-                FtpWebRequest request = (FtpWebRequest)WebRequest.Create("ftp://files.000webhost.com/public_html/Music/" + filename);
+                FtpWebRequest request = (FtpWebRequest)WebRequest.Create(server + "/public_html/Music/" + filename);
                 // Yêu cầu này là kiểu FTP : STOR
                 request.Method = WebRequestMethods.Ftp.UploadFile;
                 // Xác định tài khoản và mật khẩu để kết nối tới FTP Server
-                request.Credentials = new NetworkCredential("ftp_user", "YOUR_FTP_PASSWORD");
+                request.Credentials = credential;
                 request.UseBinary = true;
                 //  Đọc dữ liệu từ tập tin với đường dẫn trên máy tính của bạn
                 FileStream fs = File.OpenRead(path);
@@ -46,11 +49,11 @@ namespace MusicCloud.Models
             // Tạo 1 yêu cầu Upload dưới dạng FtpWebRequest, kết nối tới URL: ftp://files.000webhost.com (phải là FTP Server) trong thư mục public_html/Image/Filename
             try
             {
-                FtpWebRequest request = (FtpWebRequest)WebRequest.Create("ftp://files.000webhost.com/public_html/Image/"+filename);
+                FtpWebRequest request = (FtpWebRequest)WebRequest.Create(server + "/public_html/Image/"+filename);
                 // Yêu cầu này là kiểu FTP : STOR
                 request.Method = WebRequestMethods.Ftp.UploadFile;
                 // Xác định tài khoản và mật khẩu để kết nối tới FTP Server
-                request.Credentials = new NetworkCredential("ftp_user", "YOUR_FTP_PASSWORD");
+                request.Credentials = credential;
                 request.UseBinary = true;
                 //  Đọc dữ liệu từ tập tin với đường dẫn trên máy tính của bạn
                 FileStream fs = File.OpenRead(path);
@@ -73,9 +76,9 @@ namespace MusicCloud.Models
         public string DeleteNhac(String filename)
         {
 
-            FtpWebRequest request =(FtpWebRequest) WebRequest.Create("ftp://files.000webhost.com/public_html/Music/" + filename);
+            FtpWebRequest request =(FtpWebRequest) WebRequest.Create(server + "/public_html/Music/" + filename);
             request.Method = WebRequestMethods.Ftp.DeleteFile;
-            request.Credentials = new NetworkCredential("ftp_user", "YOUR_FTP_PASSWORD");
+            request.Credentials = credential;
             using(FtpWebResponse response = (FtpWebResponse) request.GetResponse())
             {
                 return response.StatusDescription;

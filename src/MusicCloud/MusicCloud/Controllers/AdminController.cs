@@ -23,8 +23,8 @@ namespace MusicCloud.Controllers
         Singer singer = new Singer();
         Theloai theloai = new Theloai();
         FTP ftp = new FTP();
-        string link_anh = "https://storage.music-files.example/Image/";
-        string link_nhac = "https://storage.music-files.example/Music/";
+        string link_anh = System.Configuration.ConfigurationManager.AppSettings["LinkAnh"];
+        string link_nhac = System.Configuration.ConfigurationManager.AppSettings["LinkNhac"];
         public static string MD5Hash(string text)
         {
             MD5 md5 = new MD5CryptoServiceProvider();
@@ -214,7 +214,7 @@ namespace MusicCloud.Controllers
         {
             try
             {
-                string getLink = link.Remove(0, 41);
+                string getLink = link.Remove(0, link_nhac.Length);
                 string sql = "DELETE FROM baihat WHERE idSong = " + id;
                 ftp.DeleteNhac(getLink);
                 baihat.setBaihat(sql);

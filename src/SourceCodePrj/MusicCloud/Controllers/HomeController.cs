@@ -200,12 +200,12 @@ namespace MusicCloud.Controllers
             else
             {
                 //upload lên web
-                string check = "https://imagehost.example/Image/" + Path.GetFileName(file.FileName);
+                string check = System.Configuration.ConfigurationManager.AppSettings["LinkAnh"] + Path.GetFileName(file.FileName);
                 var path = Path.Combine(Server.MapPath("~/Image"), Path.GetFileName(file.FileName));
                 string insertplist = string.Format("INSERT INTO myplaylist( idUser, tenPlaylist, img) VALUES ('{0}','{1}','{2}')", id, Escape(ten), Escape(check));
                 file.SaveAs(path);
                 string UploadAnh = ftp.UploadAnh(Path.GetFileName(file.FileName), path);
-                File.Delete(path);//xóa khỏi thư mục image trên web
+                System.IO.File.Delete(path);//xóa khỏi thư mục image trên web
                 playlist.setPlaylist(insertplist);
             }
             return RedirectToAction("Playlist");
