@@ -11,7 +11,13 @@ namespace MusicCloud.Tests
     {
         public const string Url = "http://127.0.0.1:8080";
         public const string Db = "server=127.0.0.1;port=3307;uid=music;pwd=music;database=music_db;CharSet=utf8mb4";
-        readonly HttpClient client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = new Uri(Url) };
+        public readonly CookieContainer Cookies = new CookieContainer();
+        readonly HttpClient client;
+
+        public Site()
+        {
+            client = new HttpClient(new HttpClientHandler { CookieContainer = Cookies }) { BaseAddress = new Uri(Url) };
+        }
 
         public static string Unique(string name)
         {

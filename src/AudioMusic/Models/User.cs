@@ -9,8 +9,8 @@ namespace MusicCloud.Models
         DBMySql data = new DBMySql();
 
         public string idUser { get; set; }
-        public string email { get; set; }
-        public string name { get; set; }
+        public string email;
+        public string name;
         public string acc { get; set; }
         public string pass { get; set; }
         public string avatar { get; set; }
