@@ -36,7 +36,7 @@ if [ -n "$fresh" ]; then
     $db -e "CREATE USER 'music'@'127.0.0.1' IDENTIFIED BY 'music'; GRANT ALL ON music_db.* TO 'music'@'127.0.0.1';"
 fi
 
-python3 -m pyftpdlib -i 127.0.0.1 -p 2121 -u music -P music -d "$work/ftp" -w </dev/null >"$work/ftp.log" 2>&1 &
+/usr/bin/python3 -m pyftpdlib -i 127.0.0.1 -p 2121 -u music -P music -d "$work/ftp" -w </dev/null >"$work/ftp.log" 2>&1 &
 echo $! >"$work/ftp.pid"
 fastcgi-mono-server4 /applications=/:"$site" /socket=tcp:127.0.0.1:9000 </dev/null >"$work/fastcgi.log" 2>&1 &
 echo $! >"$work/fastcgi.pid"

@@ -31,7 +31,7 @@ namespace MusicCloud.Tests
 
         public string Page(string path)
         {
-            return Get(path).Content.ReadAsStringAsync().Result;
+            return Text(Get(path));
         }
 
         public HttpResponseMessage Post(string path, params string[] fields)
@@ -47,9 +47,10 @@ namespace MusicCloud.Tests
             return client.PostAsync(path, form).Result;
         }
 
+        // The page as a reader sees it: the site writes Vietnamese letters as character references.
         public static string Text(HttpResponseMessage response)
         {
-            return response.Content.ReadAsStringAsync().Result;
+            return WebUtility.HtmlDecode(response.Content.ReadAsStringAsync().Result);
         }
 
         public static object Scalar(string sql)
