@@ -10,7 +10,7 @@ namespace MusicCloud.Tests
     public class Site
     {
         public const string Url = "http://127.0.0.1:8080";
-        public const string Db = "server=127.0.0.1;port=3307;uid=music;pwd=music;database=music_db;CharSet=utf8mb4";
+        public static readonly string Db = System.Configuration.ConfigurationManager.ConnectionStrings["music_db"].ConnectionString;
         public readonly CookieContainer Cookies = new CookieContainer();
         readonly HttpClient client;
 

@@ -44,6 +44,7 @@ namespace Ninject
     }
 }
 
+// The binding syntax; NinjectWebCommon names this namespace.
 namespace Ninject.Modules
 {
     public class Binding<T>

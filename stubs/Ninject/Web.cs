@@ -1,5 +1,6 @@
 // Stand-in for Ninject.Web.Common and Ninject.MVC5 (not served by any registry here): the bootstrapper keeps one
 // kernel and hands it to MVC as its DependencyResolver; NinjectHttpModule starts the http modules bound in it.
+// Nothing is bound per request or injected into the application here, so the other two modules have no work.
 using System;
 using System.Linq;
 using System.Web;
