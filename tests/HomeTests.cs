@@ -18,12 +18,7 @@ namespace MusicCloud.Tests
         {
             var page = Site.Text(site.Post("/Home/Sign", "name", name, "email", "e@x.vn", "nhappass", "pw1", "nhaplaipass", "pw1"));
             Assert.Contains("Đăng xuất", page);
-            return Map(Site.Scalar("SELECT idUser FROM user WHERE acc = '" + name + "'"));
-        }
-
-        static int Map(object id)
-        {
-            return System.Convert.ToInt32(id);
+            return System.Convert.ToInt32(Site.Scalar("SELECT idUser FROM user WHERE acc = '" + name + "'"));
         }
 
         [Fact]
@@ -112,7 +107,7 @@ namespace MusicCloud.Tests
             int idUser = SignUp(site, Site.Unique("u"));
             var tenList = Site.Unique("List");
             site.Post("/Home/Playlist/" + idUser, new MultipartFormDataContent { { new StringContent(tenList), "ten" } });
-            int idPlaylist = Map(Site.Scalar("SELECT idPlaylist FROM myplaylist WHERE tenPlaylist = '" + tenList + "'"));
+            int idPlaylist = System.Convert.ToInt32(Site.Scalar("SELECT idPlaylist FROM myplaylist WHERE tenPlaylist = '" + tenList + "'"));
             Assert.Contains("<option value=\"" + idPlaylist + "\">" + tenList, site.Page("/Home/Baihat/" + idUser));
 
             site.Post("/Home/Baihat", "idlist", idPlaylist.ToString(), "idsong", idSong.ToString(), "iduser", idUser.ToString());
