@@ -55,6 +55,14 @@ namespace MusicCloud.Tests
         {
             foreach (var list in new[] { "Baihat", "Chude", "Theloai", "Album", "Casi" })
                 Assert.Equal(Site.Url + "/Admin/Login", new Site().Get("/Admin/" + list).RequestMessage.RequestUri.ToString());
+            int id = Site.Insert("INSERT INTO baihat (tenSong) VALUES ('Cũ')");
+            int idChude = Site.Insert("INSERT INTO chude (tenChude) VALUES ('Cũ')");
+
+            new Site().Post("/Admin/Baihat/" + id, Form("ten", "Mới"));
+            new Site().Post("/Admin/DeleteChude/" + idChude);
+
+            Assert.Equal("Cũ", Site.Scalar("SELECT tenSong FROM baihat WHERE idSong = " + id));
+            Assert.Equal(1L, Site.Scalar("SELECT count(*) FROM chude WHERE idChude = " + idChude));
         }
 
         [Fact]
@@ -93,6 +101,7 @@ namespace MusicCloud.Tests
             var ten = Site.Unique("Baihat");
             site.Post("/Admin/Baihat/0", Form("ten", ten, "idCasi", Singer().ToString(), "filenhac", "file:" + ten + ".mp3", "fileanh", "file:" + ten + ".png"));
             var id = Site.Scalar("SELECT idSong FROM baihat WHERE tenSong = '" + ten + "'").ToString();
+            new Site().Post("/Admin/XoaBaihat", "id", id, "link", Files + "Music/" + ten + ".mp3");
             Assert.NotNull(Served(Files + "Music/" + ten + ".mp3"));
 
             site.Post("/Admin/XoaBaihat", "id", id, "link", Files + "Music/" + ten + ".mp3");
@@ -134,15 +143,17 @@ namespace MusicCloud.Tests
             var key = Site.Scalar("SELECT " + id + " FROM " + table + " WHERE " + name + " = '" + ten + "'").ToString();
             Assert.Equal(Files + "Image/" + ten + ".png", Site.Scalar("SELECT " + link + " FROM " + table + " WHERE " + id + " = " + key));
             Assert.NotNull(Served(Files + "Image/" + ten + ".png"));
-            fields[1] = ten + "b";
-            site.Post("/Admin/" + list + "/" + key, Form(fields));
-            Assert.Equal(ten + "b", Site.Scalar("SELECT " + name + " FROM " + table + " WHERE " + id + " = " + key));
+            site.Post("/Admin/" + list + "/" + key, Form("ten", ten + "b", "idCasi", idCasi.ToString()));
+            Assert.Equal(ten + "b " + Files + "Image/" + ten + ".png", Site.Scalar("SELECT concat(" + name + ", ' ', " + link + ") FROM " + table + " WHERE " + id + " = " + key));
 
+            var other = Site.Insert("INSERT INTO " + table + " (" + name + ") VALUES ('Khác')").ToString();
             site.Post("/Admin/Details" + list + "/" + key, detailsKey, key, "idSong", idSong.ToString());
+            site.Post("/Admin/Details" + list + "/" + other, detailsKey, other, "idSong", idSong.ToString());
             var row = "name=\"id\" value=\"" + idSong + "\"";
             Assert.Contains(row, site.Page("/Admin/Details" + list + "/" + key));
             site.Post("/Admin/XoaKhoi" + list, "id", idSong.ToString(), detailsKey, key);
             Assert.DoesNotContain(row, site.Page("/Admin/Details" + list + "/" + key));
+            Assert.Contains(row, site.Page("/Admin/Details" + list + "/" + other));
 
             site.Post("/Admin/Delete" + list + "/" + key);
             Assert.Equal(0L, Site.Scalar("SELECT count(*) FROM " + table + " WHERE " + id + " = " + key));
@@ -178,11 +189,16 @@ namespace MusicCloud.Tests
             Assert.Contains("value=\"" + ngheDanh + "\"", site.Page("/Admin/CreateUpdateCasi/" + id));
 
             site.Post("/Admin/CreateUpdateCasi/" + id, Form("tenCasi", "Nguyễn Văn B", "ngheDanh", ngheDanh, "tieuSu", "", "birthday", "", "gioiTinh", "Nam", "quocGia", "Việt Nam"));
-            Assert.Equal("Nguyễn Văn B", Site.Scalar("SELECT tenCasi FROM singer WHERE idCasi = " + id));
+            Assert.Equal("Nguyễn Văn B " + Files + "Image/" + ngheDanh + ".png", Site.Scalar("SELECT concat(tenCasi, ' ', imgCasi) FROM singer WHERE idCasi = " + id));
 
             var tenSong = Site.Unique("Baihat");
-            Site.Insert("INSERT INTO baihat (tenSong, idCasi) VALUES ('" + tenSong + "', " + id + ")");
+            int idSong = Site.Insert("INSERT INTO baihat (tenSong, idCasi) VALUES ('" + tenSong + "', " + id + ")");
             Assert.Contains(tenSong, site.Page("/Admin/DetailsCasi/" + id));
+            site.Post("/Admin/XoaKhoiCasi", "id", idSong.ToString());
+            Assert.DoesNotContain(tenSong, site.Page("/Admin/DetailsCasi/" + id));
+
+            site.Post("/Admin/DeleteCasi/" + id);
+            Assert.Equal(0L, Site.Scalar("SELECT count(*) FROM singer WHERE idCasi = " + id));
         }
     }
 }

@@ -110,6 +110,7 @@ namespace MusicCloud.Controllers
         [ValidateInput(false)]
         public ActionResult Baihat(int id, FormCollection collect, HttpPostedFileBase filenhac, HttpPostedFileBase fileanh)
         {
+            if (Session["admin"] == null) return RedirectToAction("Login");
             try
             {
                 dropList();
@@ -212,6 +213,7 @@ namespace MusicCloud.Controllers
         [HttpPost]
         public ActionResult XoaBaihat(int id, string link)
         {
+            if (Session["admin"] == null) return RedirectToAction("Login");
             try
             {
                 string getLink = link.Remove(0, link_nhac.Length);
@@ -246,6 +248,7 @@ namespace MusicCloud.Controllers
         [ValidateInput(false)]
         public ActionResult Chude(int id, FormCollection collect, HttpPostedFileBase file)
         {
+            if (Session["admin"] == null) return RedirectToAction("Login");
             try
             {
                 string ten = collect["ten"];
@@ -269,7 +272,7 @@ namespace MusicCloud.Controllers
                 }
                 else
                 {
-                    string sql = string.Format("UPDATE chude SET tenChude='{0}',imgChude='{1}' WHERE idChude = " + id, EscapeSql(ten), EscapeSql(anh));
+                    string sql = string.Format("UPDATE chude SET tenChude='{0}'" + (file == null ? "" : ",imgChude='{1}'") + " WHERE idChude = " + id, EscapeSql(ten), EscapeSql(anh));
                     chude.setChude(sql);
                 }
                 return RedirectToAction("Chude");
@@ -289,6 +292,7 @@ namespace MusicCloud.Controllers
         [HttpPost]
         public ActionResult DetailsChude(int idcd, int idSong)
         {
+            if (Session["admin"] == null) return RedirectToAction("Login");
             try
             {
                 string sql = string.Format("INSERT INTO thuocchude (idChude, idSong) VALUES ('{0}','{1}')", idcd, idSong);
@@ -303,6 +307,7 @@ namespace MusicCloud.Controllers
         [HttpPost]
         public ActionResult DeleteChude(int id)
         {
+            if (Session["admin"] == null) return RedirectToAction("Login");
             string sqldel = "DELETE FROM chude WHERE idChude = " + id;
             string sqldelthuocchude = "DELETE FROM thuocchude WHERE thuocchude.idChude = " + id;
             chude.setChude(sqldelthuocchude);
@@ -312,7 +317,8 @@ namespace MusicCloud.Controllers
         [HttpPost]
         public ActionResult XoaKhoiChude(int id, int idcd)
         {
-            string sql = "DELETE FROM thuocchude WHERE idSong = " + id;
+            if (Session["admin"] == null) return RedirectToAction("Login");
+            string sql = "DELETE FROM thuocchude WHERE idSong = " + id + " AND idChude = " + idcd;
             baihat.setBaihat(sql);
             return RedirectToAction("DetailsChude/" + idcd);
         }
@@ -337,6 +343,7 @@ namespace MusicCloud.Controllers
         [ValidateInput(false)]
         public ActionResult Theloai(int id, FormCollection collect, HttpPostedFileBase file)
         {
+            if (Session["admin"] == null) return RedirectToAction("Login");
             try
             {
                 string ten = collect["ten"];
@@ -360,7 +367,7 @@ namespace MusicCloud.Controllers
                 }
                 else
                 {
-                    string sql = string.Format("UPDATE theloai SET tenLoai='{0}',imgLoai='{1}' WHERE idTheloai = " + id, EscapeSql(ten), EscapeSql(anh));
+                    string sql = string.Format("UPDATE theloai SET tenLoai='{0}'" + (file == null ? "" : ",imgLoai='{1}'") + " WHERE idTheloai = " + id, EscapeSql(ten), EscapeSql(anh));
                     theloai.setTheloai(sql);
                 }
                 return RedirectToAction("Theloai");
@@ -380,6 +387,7 @@ namespace MusicCloud.Controllers
         [HttpPost]
         public ActionResult DetailsTheloai(int idtl, int idSong)
         {
+            if (Session["admin"] == null) return RedirectToAction("Login");
             try
             {
                 string sql = string.Format("INSERT INTO thuoctheloai (idLoai, idSong) VALUES ('{0}','{1}')", idtl, idSong);
@@ -395,6 +403,7 @@ namespace MusicCloud.Controllers
         [HttpPost]
         public ActionResult DeleteTheloai(int id)
         {
+            if (Session["admin"] == null) return RedirectToAction("Login");
             string sqldel = "DELETE FROM theloai WHERE idTheloai = " + id;
             string sqldelthuocchude = "DELETE FROM thuoctheloai WHERE thuoctheloai.idLoai = " + id;
             chude.setChude(sqldelthuocchude);
@@ -405,7 +414,8 @@ namespace MusicCloud.Controllers
         [HttpPost]
         public ActionResult XoaKhoiTheloai(int id, int idtl)
         {
-            string sql = "DELETE FROM thuoctheloai WHERE idSong = " + id;
+            if (Session["admin"] == null) return RedirectToAction("Login");
+            string sql = "DELETE FROM thuoctheloai WHERE idSong = " + id + " AND idLoai = " + idtl;
             baihat.setBaihat(sql);
             return RedirectToAction("DetailsTheloai/" + idtl);
         }
@@ -431,6 +441,7 @@ namespace MusicCloud.Controllers
         [ValidateInput(false)]
         public ActionResult Album(int id, FormCollection collect, HttpPostedFileBase file)
         {
+            if (Session["admin"] == null) return RedirectToAction("Login");
             try
             {
                 dropList();
@@ -456,7 +467,7 @@ namespace MusicCloud.Controllers
                 }
                 else
                 {
-                    string sql = string.Format("UPDATE album SET tenAlbum='{0}', idCasi='{1}', imgAlbum='{2}' WHERE idAlbum = " + id, EscapeSql(ten), EscapeSql(idcasi), EscapeSql(anh));
+                    string sql = string.Format("UPDATE album SET tenAlbum='{0}', idCasi='{1}'" + (file == null ? "" : ", imgAlbum='{2}'") + " WHERE idAlbum = " + id, EscapeSql(ten), EscapeSql(idcasi), EscapeSql(anh));
                     album.setAlbum(sql);
                 }
                 return RedirectToAction("Album");
@@ -476,6 +487,7 @@ namespace MusicCloud.Controllers
         [HttpPost]
         public ActionResult DetailsAlbum(int idab, int idSong)
         {
+            if (Session["admin"] == null) return RedirectToAction("Login");
             try
             {
                 string sql = string.Format("INSERT INTO thuocalbum (idAlbum, idSong) VALUES ('{0}','{1}')", idab, idSong);
@@ -491,6 +503,7 @@ namespace MusicCloud.Controllers
         [HttpPost]
         public ActionResult DeleteAlbum(int id)
         {
+            if (Session["admin"] == null) return RedirectToAction("Login");
             string sqldel = "DELETE FROM album WHERE idAlbum = " + id;
             string sqldelthuocalbum = "DELETE FROM thuocalbum WHERE thuocalbum.idAlbum = " + id;
             chude.setChude(sqldelthuocalbum);
@@ -501,7 +514,8 @@ namespace MusicCloud.Controllers
         [HttpPost]
         public ActionResult XoaKhoiAlbum(int id, int idab)
         {
-            string sql = "DELETE FROM thuocalbum WHERE idSong = " + id;
+            if (Session["admin"] == null) return RedirectToAction("Login");
+            string sql = "DELETE FROM thuocalbum WHERE idSong = " + id + " AND idAlbum = " + idab;
             baihat.setBaihat(sql);
             return RedirectToAction("DetailsAlbum/" + idab);
         }
@@ -536,6 +550,7 @@ namespace MusicCloud.Controllers
         [ValidateInput(false)]
         public ActionResult CreateUpdateCasi(int id, FormCollection collect, HttpPostedFileBase file)
         {
+            if (Session["admin"] == null) return RedirectToAction("Login");
             try
             {
                 string tencasi = collect["tenCasi"];
@@ -566,7 +581,7 @@ namespace MusicCloud.Controllers
                 }
                 else
                 {
-                    string sql = string.Format("UPDATE singer SET tenCasi='{0}',ngheDanh='{1}',imgCasi='{2}',tieuSu='{3}',birthday='{4}',gioiTinh='{5}',quocGia='{6}' WHERE idCasi = " + id, EscapeSql(tencasi), EscapeSql(ngheDanh), EscapeSql(anh), EscapeSql(tieusu), EscapeSql(birthday), EscapeSql(gioitinh), EscapeSql(quocgia));
+                    string sql = string.Format("UPDATE singer SET tenCasi='{0}',ngheDanh='{1}'" + (file == null ? "" : ",imgCasi='{2}'") + ",tieuSu='{3}',birthday='{4}',gioiTinh='{5}',quocGia='{6}' WHERE idCasi = " + id, EscapeSql(tencasi), EscapeSql(ngheDanh), EscapeSql(anh), EscapeSql(tieusu), EscapeSql(birthday), EscapeSql(gioitinh), EscapeSql(quocgia));
                     singer.setSinger(sql);
                 }
 
@@ -585,19 +600,21 @@ namespace MusicCloud.Controllers
         [HttpPost]
         public ActionResult DeleteCasi(int id)
         {
-            string sqldel = "DELETE FROM album WHERE idAlbum = " + id;
-            string sqldelthuocalbum = "DELETE FROM thuocalbum WHERE thuocalbum.idAlbum = " + id;
-            chude.setChude(sqldelthuocalbum);
+            if (Session["admin"] == null) return RedirectToAction("Login");
+            string sqldel = "DELETE FROM singer WHERE idCasi = " + id;
+            string sqldelquantam = "DELETE FROM quantam WHERE quantam.idCasi = " + id;
+            chude.setChude(sqldelquantam);
             chude.setChude(sqldel);
-            return RedirectToAction("Album");
+            return RedirectToAction("Casi");
 
         }
         [HttpPost]
         public ActionResult XoaKhoiCasi(int id)
         {
-            string sql = "DELETE FROM thuocalbum WHERE idSong = " + id;
+            if (Session["admin"] == null) return RedirectToAction("Login");
+            string sql = "UPDATE baihat SET idCasi = NULL WHERE idSong = " + id;
             baihat.setBaihat(sql);
-            return RedirectToAction("Album");
+            return RedirectToAction("Casi");
         }
     }
 
