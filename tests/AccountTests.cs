@@ -56,6 +56,7 @@ namespace MusicCloud.Tests
             var name = Site.Unique("user");
             Register(site, name);
             Assert.DoesNotContain("<li>", site.Page("/Account/Favourites"));
+            Assert.Contains("<h2>Favourites</h2>", new Site().Page("/Account/Favourites"));
 
             new HomeRepo().AddToFav("Song A", name);
             new HomeRepo().AddToFav("Song B", name);

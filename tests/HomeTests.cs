@@ -1,3 +1,4 @@
+using System;
 using System.Net.Http;
 using Xunit;
 
@@ -82,8 +83,9 @@ namespace MusicCloud.Tests
             var withoutLogin = new Site().Post("/Home/Quantam/" + idUser, "idCasi", idCasi.ToString());
             Assert.DoesNotContain(ngheDanh, site.Page("/Home/Qtam/" + idUser));
 
-            site.Post("/Home/Quantam/" + idUser, "idCasi", idCasi.ToString());
+            site.Post("/Home/Quantam/" + (idUser + 1), "idCasi", idCasi.ToString());
             Assert.Contains(ngheDanh, site.Page("/Home/Qtam/" + idUser));
+            Assert.Equal(Site.Url + "/", new Site().Get("/Home/Qtam/" + idUser).RequestMessage.RequestUri.ToString());
             Assert.Equal(Site.Url + "/", withoutLogin.RequestMessage.RequestUri.ToString());
         }
 
@@ -109,6 +111,7 @@ namespace MusicCloud.Tests
             site.Post("/Home/Playlist/" + idUser, new MultipartFormDataContent { { new StringContent(tenList), "ten" } });
             int idPlaylist = System.Convert.ToInt32(Site.Scalar("SELECT idPlaylist FROM myplaylist WHERE tenPlaylist = '" + tenList + "'"));
             Assert.Contains("<option value=\"" + idPlaylist + "\">" + tenList, site.Page("/Home/Baihat/" + idUser));
+            Assert.DoesNotContain("<option value=\"" + idPlaylist + "\">", new Site().Page("/Home/Baihat/" + idUser));
 
             site.Post("/Home/Baihat", "idlist", idPlaylist.ToString(), "idsong", idSong.ToString(), "iduser", idUser.ToString());
             var again = site.Post("/Home/Baihat", "idlist", idPlaylist.ToString(), "idsong", idSong.ToString(), "iduser", idUser.ToString());
@@ -124,14 +127,22 @@ namespace MusicCloud.Tests
         {
             var site = new Site();
             int idUser = SignUp(site, Site.Unique("u"));
+            var other = new Site();
+            SignUp(other, Site.Unique("u"));
             Assert.Equal(Site.Url + "/", new Site().Get("/Home/Playlist/" + idUser).RequestMessage.RequestUri.ToString());
-            var image = Site.Unique("cover") + ".png";
-            var form = new MultipartFormDataContent { { new StringContent("Có ảnh"), "ten" }, { new ByteArrayContent(new byte[] { 1, 2, 3 }), "file", image } };
+            Assert.Equal(Site.Url + "/", other.Get("/Home/Playlist/" + idUser).RequestMessage.RequestUri.ToString());
+            Func<string, MultipartFormDataContent> form = image => new MultipartFormDataContent { { new StringContent("Có ảnh"), "ten" }, { new ByteArrayContent(new byte[] { 1, 2, 3 }), "file", image } };
 
-            site.Post("/Home/Playlist/" + idUser, form);
+            new Site().Post("/Home/Playlist/" + idUser, form("cover.png"));
+            site.Post("/Home/Playlist/" + idUser, form("cover.aspx"));
+            site.Post("/Home/Playlist/" + idUser, form("cover.png"));
+            site.Post("/Home/Playlist/" + idUser, form("cover.png"));
 
-            Assert.Contains("<img src=\"http://127.0.0.1:8081/Image/" + image + "\"", site.Page("/Home/Playlist/" + idUser));
-            Assert.Equal(new byte[] { 1, 2, 3 }, new HttpClient().GetByteArrayAsync("http://127.0.0.1:8081/Image/" + image).Result);
+            var links = Site.Scalar("SELECT group_concat(img) FROM myplaylist WHERE idUser = " + idUser).ToString().Split(',');
+            Assert.Equal(2, links.Length);
+            Assert.NotEqual(links[0], links[1]);
+            Assert.Contains("<img src=\"" + links[0] + "\"", site.Page("/Home/Playlist/" + idUser));
+            Assert.Equal(new byte[] { 1, 2, 3 }, new HttpClient().GetByteArrayAsync(links[0]).Result);
         }
 
         [Fact]

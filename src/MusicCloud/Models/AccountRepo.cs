@@ -38,9 +38,9 @@ namespace MusicCloud.Models
         }
         public string[] Favourites(string name)
         {
-            var i = (from x in db.Users where x.Name.Equals(name) select x).First();
+            var i = (from x in db.Users where x.Name.Equals(name) select x).FirstOrDefault();
             string[] arr = null;
-            if (i.FavSongs == null)
+            if (i == null || i.FavSongs == null)
             {
                 return null;
             }

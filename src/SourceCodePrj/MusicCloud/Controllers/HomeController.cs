@@ -135,6 +135,8 @@ namespace MusicCloud.Controllers
         }
         public ActionResult Qtam(int id)
         {
+            user = (User)Session["taikhoan"];
+            if (user == null || user.idUser != id.ToString()) return RedirectToAction("Index", "Home");
             string selectQTam = "SELECT * FROM singer,quantam WHERE singer.idCasi=quantam.idCasi AND quantam.idUser = " + id;
             model.Singers = singer.getSinger(selectQTam);
             return View(model);
@@ -149,8 +151,8 @@ namespace MusicCloud.Controllers
         }
         public ActionResult Baihat(int id)
         {
-
-            if (id == 0)
+            user = (User)Session["taikhoan"];
+            if (id == 0 || user == null || user.idUser != id.ToString())
             {
                 string selectBaihat = "SELECT idSong, tenSong, ngheDanh, link, imgSong, countLike FROM baihat,singer WHERE baihat.idCasi=singer.idCasi";
                 return View(baihat.getSong(selectBaihat));
@@ -182,7 +184,7 @@ namespace MusicCloud.Controllers
         public ActionResult Playlist(int id)
         {
             user = (User)Session["taikhoan"];
-            if (user != null)
+            if (user != null && user.idUser == id.ToString())
             {
                 string selectPlaylist = "SELECT * FROM myplaylist WHERE idUser = " + id;
                 return View(playlist.getPlaylist(selectPlaylist));
@@ -192,6 +194,8 @@ namespace MusicCloud.Controllers
         [HttpPost]
         public ActionResult Playlist(int id, String ten, HttpPostedFileBase file)
         {
+            user = (User)Session["taikhoan"];
+            if (user == null || user.idUser != id.ToString()) return RedirectToAction("Index", "Home");
             if (file == null)
             {
                 string insertplist = string.Format("INSERT INTO myplaylist( idUser, tenPlaylist, img) VALUES ('{0}','{1}','https://imagehost.example/Image/No-Image.png')", id, Escape(ten));
@@ -200,11 +204,13 @@ namespace MusicCloud.Controllers
             else
             {
                 //upload lên web
-                string check = System.Configuration.ConfigurationManager.AppSettings["LinkAnh"] + Path.GetFileName(file.FileName);
-                var path = Path.Combine(Server.MapPath("~/Image"), Path.GetFileName(file.FileName));
+                string tenAnh = Guid.NewGuid().ToString("N") + Path.GetExtension(file.FileName).ToLower();//tên mới, không ghi đè ảnh khác
+                if (!new[] { ".jpg", ".jpeg", ".png", ".gif" }.Contains(Path.GetExtension(tenAnh))) return RedirectToAction("Playlist");
+                string check = System.Configuration.ConfigurationManager.AppSettings["LinkAnh"] + tenAnh;
+                var path = Path.Combine(Server.MapPath("~/Image"), tenAnh);
                 string insertplist = string.Format("INSERT INTO myplaylist( idUser, tenPlaylist, img) VALUES ('{0}','{1}','{2}')", id, Escape(ten), Escape(check));
                 file.SaveAs(path);
-                string UploadAnh = ftp.UploadAnh(Path.GetFileName(file.FileName), path);
+                string UploadAnh = ftp.UploadAnh(tenAnh, path);
                 System.IO.File.Delete(path);//xóa khỏi thư mục image trên web
                 playlist.setPlaylist(insertplist);
             }
@@ -251,7 +257,7 @@ namespace MusicCloud.Controllers
                 if (user != null)
                 {
                     Model();
-                    string insertFollow = string.Format("INSERT INTO quantam(idUser, idCasi) VALUES ('{0}','{1}')", id, idCasi);
+                    string insertFollow = string.Format("INSERT INTO quantam(idUser, idCasi) VALUES ('{0}','{1}')", Escape(user.idUser), idCasi);
                     baihat.setBaihat(insertFollow);
                     return View("Index", "_LayoutLogin", model);
                 }
