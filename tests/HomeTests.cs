@@ -120,6 +120,19 @@ namespace MusicCloud.Tests
             Assert.Equal(Site.Url + "/Home/Baihat/" + idUser, again.RequestMessage.RequestUri.ToString());
             Assert.Contains("/Home/_list/" + idPlaylist + "?user=" + idUser + "\">" + tenList, page);
             Assert.Contains(">" + tenSong + "</a>", page);
+
+            var other = new Site();
+            var otherName = Site.Unique("u");
+            int idOther = SignUp(other, otherName);
+            int idSong2 = SingerWithSong(Site.Unique("Casi"), Site.Unique("Baihat"))[1];
+            new Site().Post("/Home/Baihat", "idlist", idPlaylist.ToString(), "idsong", idSong2.ToString(), "iduser", idUser.ToString());
+            other.Post("/Home/Baihat", "idlist", idPlaylist.ToString(), "idsong", idSong2.ToString(), "iduser", idOther.ToString());
+            Assert.Equal(0L, Site.Scalar("SELECT count(*) FROM playlist WHERE idSong = " + idSong2));
+            other.Get("/Home/_list/" + idPlaylist + "?user=" + idOther);
+            Assert.DoesNotContain(tenSong, other.Page("/Home/Playlist/" + idOther));
+            other.Get("/Home/_list/" + idPlaylist + "?user=" + idUser);
+            other.Post("/Home/Login", "name", otherName, "nhappass", "pw1");
+            Assert.DoesNotContain(tenSong, other.Page("/Home/Playlist/" + idOther));
         }
 
         [Fact]

@@ -167,10 +167,12 @@ namespace MusicCloud.Controllers
             string idlist = collection["idlist"];
             string idsong = collection["idsong"];
             string iduser = collection["iduser"];
+            user = (User)Session["taikhoan"];
+            if (user == null || user.idUser != iduser) return RedirectToAction("Index", "Home");
             ViewBag.idList = new SelectList(playlist.getPlaylist("SELECT * FROM myplaylist WHERE idUser = '" + Escape(iduser) + "'").ToList(), "idPlaylist", "tenList");
             try
             {
-                string insertlist = string.Format("INSERT INTO playlist (idPlaylist, idSong) VALUES ('{0}','{1}')", Escape(idlist), Escape(idsong));
+                string insertlist = string.Format("INSERT INTO playlist (idPlaylist, idSong) SELECT idPlaylist, '{1}' FROM myplaylist WHERE idPlaylist = '{0}' AND idUser = '{2}'", Escape(idlist), Escape(idsong), Escape(iduser));
                 playlist.setPlaylist(insertlist);
                 return RedirectToAction("Baihat/" + iduser);
             }
@@ -218,7 +220,9 @@ namespace MusicCloud.Controllers
         }
         public ActionResult _list(int id, int user)
         {
-            string selectBaihat = "SELECT baihat.idSong, tenSong, ngheDanh, link, imgSong, countLike FROM baihat,singer,playlist WHERE baihat.idCasi=singer.idCasi AND baihat.idSong=playlist.idSong AND idPlaylist = " + id;
+            User us = (User)Session["taikhoan"];
+            if (us == null || us.idUser != user.ToString()) return RedirectToAction("Index", "Home");
+            string selectBaihat = "SELECT baihat.idSong, tenSong, ngheDanh, link, imgSong, countLike FROM baihat,singer,playlist WHERE baihat.idCasi=singer.idCasi AND baihat.idSong=playlist.idSong AND idPlaylist = " + id + " AND idPlaylist IN (SELECT idPlaylist FROM myplaylist WHERE idUser = " + user + ")";
             Session["bh"] = baihat.getSong(selectBaihat);
             return RedirectToAction("Playlist/" + user);
         }
