@@ -44,6 +44,13 @@ namespace MusicCloud.Controllers
             return value == null ? null : MySqlHelper.EscapeString(value);
         }
 
+        // true khi người dùng đã đăng nhập (session taikhoan) có idUser này
+        private bool IsSessionUser(string id)
+        {
+            User us = (User)Session["taikhoan"];
+            return us != null && us.idUser == id;
+        }
+
         public ViewModel Model()
         {
             string selectBaihat = "SELECT idSong, tenSong, ngheDanh, link, imgSong, countLike FROM baihat,singer WHERE baihat.idCasi=singer.idCasi";
@@ -135,8 +142,7 @@ namespace MusicCloud.Controllers
         }
         public ActionResult Qtam(int id)
         {
-            user = (User)Session["taikhoan"];
-            if (user == null || user.idUser != id.ToString()) return RedirectToAction("Index", "Home");
+            if (!IsSessionUser(id.ToString())) return RedirectToAction("Index", "Home");
             string selectQTam = "SELECT * FROM singer,quantam WHERE singer.idCasi=quantam.idCasi AND quantam.idUser = " + id;
             model.Singers = singer.getSinger(selectQTam);
             return View(model);
@@ -151,8 +157,7 @@ namespace MusicCloud.Controllers
         }
         public ActionResult Baihat(int id)
         {
-            user = (User)Session["taikhoan"];
-            if (id == 0 || user == null || user.idUser != id.ToString())
+            if (id == 0 || !IsSessionUser(id.ToString()))
             {
                 string selectBaihat = "SELECT idSong, tenSong, ngheDanh, link, imgSong, countLike FROM baihat,singer WHERE baihat.idCasi=singer.idCasi";
                 return View(baihat.getSong(selectBaihat));
@@ -167,8 +172,7 @@ namespace MusicCloud.Controllers
             string idlist = collection["idlist"];
             string idsong = collection["idsong"];
             string iduser = collection["iduser"];
-            user = (User)Session["taikhoan"];
-            if (user == null || user.idUser != iduser) return RedirectToAction("Index", "Home");
+            if (!IsSessionUser(iduser)) return RedirectToAction("Index", "Home");
             ViewBag.idList = new SelectList(playlist.getPlaylist("SELECT * FROM myplaylist WHERE idUser = '" + Escape(iduser) + "'").ToList(), "idPlaylist", "tenList");
             try
             {
@@ -185,8 +189,7 @@ namespace MusicCloud.Controllers
         }
         public ActionResult Playlist(int id)
         {
-            user = (User)Session["taikhoan"];
-            if (user != null && user.idUser == id.ToString())
+            if (IsSessionUser(id.ToString()))
             {
                 string selectPlaylist = "SELECT * FROM myplaylist WHERE idUser = " + id;
                 return View(playlist.getPlaylist(selectPlaylist));
@@ -196,8 +199,7 @@ namespace MusicCloud.Controllers
         [HttpPost]
         public ActionResult Playlist(int id, String ten, HttpPostedFileBase file)
         {
-            user = (User)Session["taikhoan"];
-            if (user == null || user.idUser != id.ToString()) return RedirectToAction("Index", "Home");
+            if (!IsSessionUser(id.ToString())) return RedirectToAction("Index", "Home");
             if (file == null)
             {
                 string insertplist = string.Format("INSERT INTO myplaylist( idUser, tenPlaylist, img) VALUES ('{0}','{1}','https://imagehost.example/Image/No-Image.png')", id, Escape(ten));
@@ -206,8 +208,9 @@ namespace MusicCloud.Controllers
             else
             {
                 //upload lên web
-                string tenAnh = Guid.NewGuid().ToString("N") + Path.GetExtension(file.FileName).ToLower();//tên mới, không ghi đè ảnh khác
-                if (!new[] { ".jpg", ".jpeg", ".png", ".gif" }.Contains(Path.GetExtension(tenAnh))) return RedirectToAction("Playlist");
+                string duoiAnh = Path.GetExtension(file.FileName).ToLower();
+                if (!new[] { ".jpg", ".jpeg", ".png", ".gif" }.Contains(duoiAnh)) return RedirectToAction("Playlist");
+                string tenAnh = Guid.NewGuid().ToString("N") + duoiAnh;//tên mới, không ghi đè ảnh khác
                 string check = System.Configuration.ConfigurationManager.AppSettings["LinkAnh"] + tenAnh;
                 var path = Path.Combine(Server.MapPath("~/Image"), tenAnh);
                 string insertplist = string.Format("INSERT INTO myplaylist( idUser, tenPlaylist, img) VALUES ('{0}','{1}','{2}')", id, Escape(ten), Escape(check));
@@ -220,8 +223,7 @@ namespace MusicCloud.Controllers
         }
         public ActionResult _list(int id, int user)
         {
-            User us = (User)Session["taikhoan"];
-            if (us == null || us.idUser != user.ToString()) return RedirectToAction("Index", "Home");
+            if (!IsSessionUser(user.ToString())) return RedirectToAction("Index", "Home");
             string selectBaihat = "SELECT baihat.idSong, tenSong, ngheDanh, link, imgSong, countLike FROM baihat,singer,playlist WHERE baihat.idCasi=singer.idCasi AND baihat.idSong=playlist.idSong AND idPlaylist = " + id + " AND idPlaylist IN (SELECT idPlaylist FROM myplaylist WHERE idUser = " + user + ")";
             Session["bh"] = baihat.getSong(selectBaihat);
             return RedirectToAction("Playlist/" + user);
