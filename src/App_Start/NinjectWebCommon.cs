@@ -22,11 +22,11 @@ namespace MusicCloud.App_Start
             DynamicModuleUtility.RegisterModule(typeof(NinjectHttpModule));
             bootstrapper.Initialize(CreateKernel);
         }
-            public static void Stop()
+        public static void Stop()
         {
             bootstrapper.ShutDown();
         }
-                private static IKernel CreateKernel()
+        private static IKernel CreateKernel()
         {
             var kernel = new StandardKernel();
             try

@@ -92,7 +92,7 @@ namespace MusicCloud.Controllers
 
         public ActionResult Baihat(int? page)
         {
-            admin = (MusicCloud.Models.Admin)Session["admin"];
+            admin = (Admin)Session["admin"];
             if (admin != null)
             {
                 dropList();
@@ -147,8 +147,8 @@ namespace MusicCloud.Controllers
                             fileanh.SaveAs(pathanh);
                         }
 
-                        string ulFTP = ftp.UploadNhac(Path.GetFileName(filenhac.FileName), pathnhac);
-                        string ulAnhFTP = ftp.UploadAnh(Path.GetFileName(fileanh.FileName), pathanh);
+                        ftp.UploadNhac(Path.GetFileName(filenhac.FileName), pathnhac);
+                        ftp.UploadAnh(Path.GetFileName(fileanh.FileName), pathanh);
 
                         System.IO.File.Delete(pathnhac);
                         System.IO.File.Delete(pathanh);
@@ -192,8 +192,8 @@ namespace MusicCloud.Controllers
                                 fileanh.SaveAs(pathanh);
                             }
                             
-                            string ulFTP = ftp.UploadNhac(Path.GetFileName(filenhac.FileName), pathnhac);
-                            string ulAnhFTP = ftp.UploadAnh(Path.GetFileName(fileanh.FileName), pathanh);
+                            ftp.UploadNhac(Path.GetFileName(filenhac.FileName), pathnhac);
+                            ftp.UploadAnh(Path.GetFileName(fileanh.FileName), pathanh);
 
                             System.IO.File.Delete(pathnhac);
                             System.IO.File.Delete(pathanh);
@@ -230,7 +230,7 @@ namespace MusicCloud.Controllers
 
         public ActionResult Chude(int? page)
         {
-            admin = (MusicCloud.Models.Admin)Session["admin"];
+            admin = (Admin)Session["admin"];
             if (admin != null)
             {
                 int pageSize = 4; // 1 trang có 4 sản phẩm
@@ -262,7 +262,7 @@ namespace MusicCloud.Controllers
                     anh = link_anh + Path.GetFileName(file.FileName);
                     var path = Path.Combine(Server.MapPath("~/Image"), Path.GetFileName(file.FileName));
                     file.SaveAs(path);
-                    string upLoadToFTP = ftp.UploadAnh(Path.GetFileName(file.FileName), path);
+                    ftp.UploadAnh(Path.GetFileName(file.FileName), path);
                     System.IO.File.Delete(path);
                 }
                 if (id == 0)
@@ -325,7 +325,7 @@ namespace MusicCloud.Controllers
 
         public ActionResult Theloai(int? page)
         {
-            admin = (MusicCloud.Models.Admin)Session["admin"];
+            admin = (Admin)Session["admin"];
             if (admin != null)
             {
                 int pageSize = 4; // 1 trang có 4 sản phẩm
@@ -357,7 +357,7 @@ namespace MusicCloud.Controllers
                     anh = link_anh + Path.GetFileName(file.FileName);
                     var path = Path.Combine(Server.MapPath("~/Image"), Path.GetFileName(file.FileName));
                     file.SaveAs(path);
-                    string upLoadToFTP = ftp.UploadAnh(Path.GetFileName(file.FileName), path);
+                    ftp.UploadAnh(Path.GetFileName(file.FileName), path);
                     System.IO.File.Delete(path);
                 }
                 if (id == 0)
@@ -405,8 +405,8 @@ namespace MusicCloud.Controllers
         {
             if (Session["admin"] == null) return RedirectToAction("Login");
             string sqldel = "DELETE FROM theloai WHERE idTheloai = " + id;
-            string sqldelthuocchude = "DELETE FROM thuoctheloai WHERE thuoctheloai.idLoai = " + id;
-            chude.setChude(sqldelthuocchude);
+            string sqldelthuoctheloai = "DELETE FROM thuoctheloai WHERE thuoctheloai.idLoai = " + id;
+            chude.setChude(sqldelthuoctheloai);
             chude.setChude(sqldel);
             return RedirectToAction("Theloai");
 
@@ -422,7 +422,7 @@ namespace MusicCloud.Controllers
 
         public ActionResult Album(int? page)
         {
-            admin = (MusicCloud.Models.Admin)Session["admin"];
+            admin = (Admin)Session["admin"];
             if (admin != null)
             {
                 dropList();
@@ -457,7 +457,7 @@ namespace MusicCloud.Controllers
                     anh = link_anh + Path.GetFileName(file.FileName);
                     var path = Path.Combine(Server.MapPath("~/Image"), Path.GetFileName(file.FileName));
                     file.SaveAs(path);
-                    string upLoadToFTP = ftp.UploadAnh(Path.GetFileName(file.FileName), path);
+                    ftp.UploadAnh(Path.GetFileName(file.FileName), path);
                     System.IO.File.Delete(path);
                 }
                 if (id == 0)
@@ -522,7 +522,7 @@ namespace MusicCloud.Controllers
 
         public ActionResult Casi(int? page)
         {
-            admin = (MusicCloud.Models.Admin)Session["admin"];
+            admin = (Admin)Session["admin"];
             if (admin != null)
             {
                 int pageSize = 4; // 1 trang có 4 sản phẩm
@@ -570,7 +570,7 @@ namespace MusicCloud.Controllers
                     anh = link_anh + Path.GetFileName(file.FileName);
                     var path = Path.Combine(Server.MapPath("~/Image"), Path.GetFileName(file.FileName));
                     file.SaveAs(path);
-                    string upLoadToFTP = ftp.UploadAnh(Path.GetFileName(file.FileName), path);
+                    ftp.UploadAnh(Path.GetFileName(file.FileName), path);
                     System.IO.File.Delete(path);
                 }
 

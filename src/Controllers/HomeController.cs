@@ -215,7 +215,7 @@ namespace MusicCloud.Controllers
                 var path = Path.Combine(Server.MapPath("~/Image"), tenAnh);
                 string insertplist = string.Format("INSERT INTO myplaylist( idUser, tenPlaylist, img) VALUES ('{0}','{1}','{2}')", id, Escape(ten), Escape(check));
                 file.SaveAs(path);
-                string UploadAnh = ftp.UploadAnh(tenAnh, path);
+                ftp.UploadAnh(tenAnh, path);
                 System.IO.File.Delete(path);//xóa khỏi thư mục image trên web
                 playlist.setPlaylist(insertplist);
             }
